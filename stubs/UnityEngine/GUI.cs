@@ -51,11 +51,17 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { Record("texture", position, Describe(image), false); }
         public static void Label(Rect position, string text) { Record("label", position, text, false); }
 
+        // Buttons that took the current press: as in Unity, only a button drawn when the press came
+        // can be clicked by its release.
+        internal static readonly List<Rect> pressed = new List<Rect>();
+
         // True in the frame the left button is released inside the rect after being pressed inside it.
         public static bool Button(Rect position, string text, GUIStyle style)
         {
             Record("button", position, Describe(text, style), true);
-            return enabled && Input.GetMouseButtonUp(0) && position.Contains(Input.GuiPosition) && position.Contains(Input.pressPosition);
+            bool inside = enabled && position.Contains(Input.GuiPosition);
+            if (inside && Input.GetMouseButtonDown(0)) pressed.Add(position);
+            return inside && Input.GetMouseButtonUp(0) && pressed.Contains(position);
         }
 
         // True every frame the left button is held inside the rect.

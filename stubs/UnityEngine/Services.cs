@@ -35,7 +35,6 @@ namespace UnityEngine
     {
         internal static Vector3 position;
         internal static bool held, down, up;
-        internal static Vector2 pressPosition = new Vector2(-1, -1);
 
         public static Vector3 mousePosition { get { return position; } }
         public static bool GetMouseButton(int button) { return button == 0 && held; }

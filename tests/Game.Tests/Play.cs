@@ -72,6 +72,13 @@ public static class Play
         return false;
     }
 
+    public static bool Enabled(string name)
+    {
+        foreach (string line in Engine.Listing)
+            if (line.Split(' ')[5] == name) return line.EndsWith(" enabled");
+        throw new Xunit.Sdk.XunitException("not on screen: " + name);
+    }
+
     public static void MoveOn(string name, string kind = null)
     {
         Rect r = Find(name, kind);
