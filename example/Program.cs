@@ -48,6 +48,7 @@ public static class Program
                     for (int i = int.Parse(words[1]); i > 0; i--) Frame();
                     break;
                 case "screen":
+                    Console.WriteLine("screen " + Screen.width + " x " + Screen.height + (Screen.fullScreen ? " full screen" : " windowed"));
                     foreach (string entry in Engine.Listing) Console.WriteLine(entry);
                     break;
                 case "quit":
