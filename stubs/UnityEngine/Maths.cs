@@ -8,15 +8,12 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")"; }
     }
 
     public struct Vector3
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
@@ -179,7 +176,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Degrees(double radians)
@@ -331,16 +327,15 @@ namespace UnityEngine
         public float height { get { return h; } set { h = value; } }
         public bool Contains(Vector2 p) { return p.x >= px && p.x < px + w && p.y >= py && p.y < py + h; }
         public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
-        public override string ToString() { return "(x:" + px.ToString("F2") + ", y:" + py.ToString("F2") + ", width:" + w.ToString("F2") + ", height:" + h.ToString("F2") + ")"; }
     }
 
     public struct Bounds
     {
         Vector3 c, e;
         public Bounds(Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
-        public Vector3 center { get { return c; } set { c = value; } }
-        public Vector3 extents { get { return e; } set { e = value; } }
-        public Vector3 size { get { return e * 2; } set { e = value * 0.5f; } }
+        public Vector3 center { get { return c; } }
+        public Vector3 extents { get { return e; } }
+        public Vector3 size { get { return e * 2; } }
         public Vector3 min { get { return c - e; } }
         public Vector3 max { get { return c + e; } }
 

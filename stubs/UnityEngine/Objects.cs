@@ -55,8 +55,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public Transform transform { get { return ownTransform; } }
 
         // In the scene: not a prefab, nor under one.

@@ -210,7 +210,5 @@ namespace UnityEngine
             Vector3 direction = new Vector3(nx * TanHalf * Aspect, ny * TanHalf, 1);
             return new Ray(transform.position, transform.rotation * direction);
         }
-
-        internal override void CopyTo(GameObject target) { target.AddComponent<Camera>().fieldOfView = fieldOfView; }
     }
 }

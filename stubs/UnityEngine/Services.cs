@@ -89,7 +89,6 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
         readonly Task<byte[]> request;
-        public string error { get; private set; }
 
         public WWW(string url) : this(url, null) { }
         public WWW(string url, byte[] postData) { request = Fetch(url, postData); }
@@ -99,12 +98,11 @@ namespace UnityEngine
             try
             {
                 HttpResponseMessage response = postData == null ? await client.GetAsync(url) : await client.PostAsync(url, new ByteArrayContent(postData));
-                if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 return await response.Content.ReadAsByteArrayAsync();
             }
-            catch (Exception e)
+            catch (HttpRequestException e)
             {
-                error = e.Message;
+                Debug.Log(e.Message);
                 return new byte[0];
             }
         }
