@@ -17,7 +17,8 @@ namespace LEGO.HeroManager.Cryptography
         {
             using (Aes aes = Aes.Create())
             {
-                byte[] cipher = aes.CreateEncryptor(Key, IV).TransformFinalBlock(Encoding.UTF8.GetBytes(plainText), 0, Encoding.UTF8.GetByteCount(plainText));
+                byte[] plain = Encoding.UTF8.GetBytes(plainText);
+                byte[] cipher = aes.CreateEncryptor(Key, IV).TransformFinalBlock(plain, 0, plain.Length);
                 return Encoding.UTF8.GetBytes(Convert.ToBase64String(cipher));
             }
         }
