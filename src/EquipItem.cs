@@ -248,13 +248,13 @@ public class EquipItem : MonoBehaviour {
         // child renderer.
         MeshRenderer selfColor = gameObject.GetComponent<MeshRenderer>();
         if (selfColor != null) {
-            Color selfMaterialColor = selfColor.material.color;
+            Color selfMaterialColor = selfColor.sharedMaterial.color;
             toReturn.Add(new Vector4(selfMaterialColor.r, selfMaterialColor.g, selfMaterialColor.b, selfMaterialColor.a));
         } else {
             foreach (Transform child in gameObject.transform) {
                 MeshRenderer childColor = child.gameObject.GetComponent<MeshRenderer>();
                 if (childColor != null) {
-                    Color childMaterialColor = childColor.material.color;
+                    Color childMaterialColor = childColor.sharedMaterial.color;
                     toReturn.Add(childMaterialColor);
                 }
             }
@@ -372,9 +372,9 @@ public class EquipItem : MonoBehaviour {
             while (time <= duration) {
                 MeshRenderer rootMat = gameObject.GetComponent<MeshRenderer>();
                 if (rootMat != null) {
-                    // Renderer.material returns a per-renderer instance, which may differ from
-                    // transparentMat itself.
-                    if (rootMat.material != transparentMat) {
+                    // transparentMat goes on when the fade starts; Renderer.material then returns
+                    // the renderer's own copy of it, made once and kept for the whole fade.
+                    if (time == 0) {
                         rootMat.material = transparentMat;
                     }
                     // Each frame blends between the start and end materials into the renderer's
@@ -385,7 +385,7 @@ public class EquipItem : MonoBehaviour {
                 foreach (Transform child in gameObject.transform) {
                     MeshRenderer childrenMat = child.gameObject.GetComponent<MeshRenderer>();
                     if (childrenMat != null) {
-                        if (childrenMat.material != transparentMat) {
+                        if (time == 0) {
                             childrenMat.material = transparentMat;
                         }
                         childrenMat.material.Lerp(startM, endM, time / duration);

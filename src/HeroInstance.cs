@@ -252,6 +252,14 @@ public class HeroInstance : MonoBehaviour
         // the last call.
         if (itemSelection is List<EquipItem>)
         {
+            // Items made transparent by the last call and selected now are restored.
+            foreach (EquipItem hitem in hiddenItems)
+            {
+                if (itemSelection.Contains(hitem))
+                {
+                    StartCoroutine(hitem.TransparentMode(false, 2));
+                }
+            }
             hiddenItems.Clear();
             foreach (EquipItem eitem in currentEquipItems)
             {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity itself): cameras, meshes, renderers, materials and
-// textures. Nothing is drawn on a display; the camera projects with a real perspective so that
+// textures (Renderer.material copies the material per renderer, as Unity does). Nothing is drawn on a display; the camera projects with a real perspective so that
 // the host can list where things are and rays can pick them.
 using System;
 using System.Collections.Generic;
@@ -52,6 +52,8 @@ namespace UnityEngine
         public Texture mainTexture;
         public Vector2 mainTextureScale = new Vector2(1, 1);
         public Vector2 mainTextureOffset;
+        // The renderer whose Renderer.material made this copy.
+        internal Renderer owner;
 
         public Material(Shader shader)
         {
@@ -121,14 +123,23 @@ namespace UnityEngine
 
         public Material[] materials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
 
-        // The first material; a renderer without one gets a default material.
+        // The first material, as in Unity made this renderer's own copy when first read, so that
+        // changing it changes no other renderer; a renderer without one gets a default material.
         public Material material
         {
             get
             {
-                if (mats.Length == 0) mats = new Material[] { new Material(Shader.Find("Diffuse")) };
+                if (mats.Length == 0) mats = new Material[] { new Material(Shader.Find("Diffuse")) { owner = this } };
+                if (mats[0] != null && mats[0].owner != this) mats[0] = new Material(mats[0]) { owner = this };
                 return mats[0];
             }
+            set { sharedMaterial = value; }
+        }
+
+        // The first material as assigned, without a copy.
+        public Material sharedMaterial
+        {
+            get { return mats.Length == 0 ? null : mats[0]; }
             set
             {
                 if (mats.Length == 0) mats = new Material[1];

@@ -84,11 +84,13 @@ namespace UnityEngine
         }
     }
 
-    // Gets, or posts when given bytes, over real HTTP.
+    // Gets, or posts when given bytes, over real HTTP; error tells a failed request or an HTTP
+    // error status.
     public class WWW
     {
         static readonly HttpClient client = new HttpClient();
         readonly Task<byte[]> request;
+        string failure;
 
         public WWW(string url) : this(url, null) { }
         public WWW(string url, byte[] postData) { request = Fetch(url, postData); }
@@ -98,16 +100,20 @@ namespace UnityEngine
             try
             {
                 HttpResponseMessage response = postData == null ? await client.GetAsync(url) : await client.PostAsync(url, new ByteArrayContent(postData));
+                if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
                 return await response.Content.ReadAsByteArrayAsync();
             }
             catch (HttpRequestException e)
             {
                 Debug.Log(e.Message);
+                failure = e.Message;
                 return new byte[0];
             }
         }
 
         public bool isDone { get { return request.IsCompleted; } }
+        // Null while running and after a download without error.
+        public string error { get { return isDone ? failure : null; } }
         public byte[] bytes { get { return isDone ? request.Result : new byte[0]; } }
     }
 }

@@ -79,6 +79,26 @@ public class JobTests
     }
 
     [Fact]
+    public void FocusFadesOtherPartsInOneMaterialEachAndRestoresPartsFocusedAgain()
+    {
+        FigureScene scene = Play.Build();
+        EquipItem torso = Item(scene, "torsoBone"), head = Item(scene, "lowerhead");
+        MeshRenderer headRenderer = head.GetComponent<MeshRenderer>();
+        scene.Hero.SetSmoothFocusOnItems(new List<EquipItem> { torso });
+        Play.Frames(2);
+        Material fading = headRenderer.sharedMaterial;
+        Play.Frames(1);
+        Assert.Same(fading, headRenderer.sharedMaterial);
+        Play.Frames(130);
+        Assert.True(head.GetItemColors()[0].w < 0.5f);
+
+        scene.Hero.SetSmoothFocusOnItems(new List<EquipItem> { head });
+        Play.Frames(130);
+        Assert.Equal(1, head.GetItemColors()[0].w, 3);
+        Assert.True(torso.GetItemColors()[0].w < 0.5f);
+    }
+
+    [Fact]
     public void PartsArePreviewedThenAttachedByClickOrByDragging()
     {
         FigureScene scene = Play.Build();
