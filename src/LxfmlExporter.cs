@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Collections;
 using LEGO.HeroManager.Cryptography;
@@ -45,6 +46,13 @@ public class LxfmlExporter
 		WWW webProcess = new WWW(serviceEndPoint, encryptedData);
 
         yield return webProcess;
+
+        // A failed upload opens no page; the build screen comes back to try again.
+        if (webProcess.error != null)
+        {
+            HeroReconMain.ChangeAppPhase(HeroReconMain.AppPhase.build);
+            yield break;
+        }
 
         byte[] data = webProcess.bytes;
         XmlReader xmlReader = XmlReader.Create(new StringReader(Encoding.UTF8.GetString(data)));
@@ -104,13 +112,13 @@ public class LxfmlExporter
             // e.g. rows 0..2 rotation, then row 3 as the translation the importer reads from
             // indices 9 to 11.
             Matrix4x4 t = item.GenerateTransformation();
-            // "N25" formatting follows the current culture, including group separators, so the
-            // comma-split on import depends on the culture in use.
+            // "F25" in the invariant culture writes '.' decimals and no group separators, so the
+            // importer's comma-split reads the values back on any machine.
             string boneRaw = "<Bone refID=\"" + refCounter + "\" transformation=\"" +
-                             t[0, 0].ToString("N25") + ", " + t[0, 1].ToString("N25") + ", " + t[0, 2].ToString("N25") + ", " +
-                             t[1, 0].ToString("N25") + ", " + t[1, 1].ToString("N25") + ", " + t[1, 2].ToString("N25") + ", " +
-                             t[2, 0].ToString("N25") + ", " + t[2, 1].ToString("N25") + ", " + t[2, 2].ToString("N25") + ", " +
-                             t[3, 0].ToString("N25") + ", " + t[3, 1].ToString("N25") + ", " + t[3, 2].ToString("N25") +
+                             t[0, 0].ToString("F25", CultureInfo.InvariantCulture) + ", " + t[0, 1].ToString("F25", CultureInfo.InvariantCulture) + ", " + t[0, 2].ToString("F25", CultureInfo.InvariantCulture) + ", " +
+                             t[1, 0].ToString("F25", CultureInfo.InvariantCulture) + ", " + t[1, 1].ToString("F25", CultureInfo.InvariantCulture) + ", " + t[1, 2].ToString("F25", CultureInfo.InvariantCulture) + ", " +
+                             t[2, 0].ToString("F25", CultureInfo.InvariantCulture) + ", " + t[2, 1].ToString("F25", CultureInfo.InvariantCulture) + ", " + t[2, 2].ToString("F25", CultureInfo.InvariantCulture) + ", " +
+                             t[3, 0].ToString("F25", CultureInfo.InvariantCulture) + ", " + t[3, 1].ToString("F25", CultureInfo.InvariantCulture) + ", " + t[3, 2].ToString("F25", CultureInfo.InvariantCulture) +
                              "\"> </Bone>";
 
             sb.AppendLine(brickRaw);

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using System.IO;
+using System.Globalization;
 using LEGO.HeroManager.Cryptography;
 
 /// <summary>
@@ -129,6 +130,9 @@ public class LxfmlImporter : MonoBehaviour
 
         string rawResult = Encoding.UTF8.GetString(webProcess.bytes);
         string decryptedLxfml = Rijndael.Decrypt(rawResult);
+        // A second import starts from an empty list and a zero count, not the last one's.
+        this.itemInfos.Clear();
+        this.itemCounter = 0;
         ParseLxfml(decryptedLxfml);
 
         this.itemCount = itemInfos.Count;
@@ -136,7 +140,7 @@ public class LxfmlImporter : MonoBehaviour
         LoadRig(targetInstance);
 
         // The loop stops with one info left, which is taken to be the torso already placed by
-        // LoadRig; if a pass places nothing it keeps yielding every frame.
+        // LoadRig, or when a pass places nothing, since the next pass would find the same.
         while (itemInfos.Count > 1)
         {
             EquipItem newItem = this.ProcessItemData(targetInstance, new List<ItemInfo>(this.itemInfos));
@@ -146,6 +150,10 @@ public class LxfmlImporter : MonoBehaviour
                 this.itemCounter++;
                 targetInstance.MakeVisualItemClones();
                 newItem.Hidden(true);
+            }
+            else
+            {
+                break;
             }
             yield return null;
         }
@@ -236,7 +244,7 @@ public class LxfmlImporter : MonoBehaviour
                                     float[] transformationF3 = new float[transformationR.Length];
                                     for (int i = 0; i < transformationR.Length; ++i)
                                     {
-                                        transformationF3[i] = Convert.ToSingle(transformationR[i]);
+                                        transformationF3[i] = Convert.ToSingle(transformationR[i], CultureInfo.InvariantCulture);
                                     }
 
                                     ItemInfo info = new ItemInfo()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -12,6 +13,18 @@ using Xunit;
 /// <summary>Jobs 16 and 4: a figure saved with Complete through the service stand-in loads back the same.</summary>
 public class RoundTripTests
 {
+    [Fact]
+    public void FailedUploadOpensNoPageAndReturnsToTheBuildScreen()
+    {
+        Play.Build();
+        Play.ClickOn("Button_Complete_Normal");
+        Play.Frames(1);
+        Assert.False(Play.Shows("Button_Complete_Normal"));
+        Play.Until(() => { Thread.Sleep(2); return Play.Shows("Button_Complete_Normal"); });
+        Assert.Empty(Engine.OpenedUrls);
+        Assert.Empty(Engine.Errors);
+    }
+
     static List<string> Figure(FigureScene scene)
     {
         return scene.Hero.GetItemList().Select(item =>
@@ -27,6 +40,9 @@ public class RoundTripTests
     [Fact]
     public void SavedFigureLoadsBackByIdWithItsPartsColoursAndPose()
     {
+        // A machine whose culture writes decimal commas saves and loads the same figure.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -71,9 +87,28 @@ public class RoundTripTests
             Assert.Equal(2, scene.Hero.GetCurrentPose());
             Assert.Equal(saved, Figure(scene));
             Assert.Empty(Engine.Errors);
+
+            // A second figure, with a brick that fits no connection, loads after the first.
+            File.WriteAllBytes(Path.Combine(folder, "extra"), Rijndael.Encrypt(model.Replace("</Bricks>", "<Brick refID=\"99\" designID=\"90652\">"
+                + "<Part refID=\"99\" designID=\"90652\" materials=\"21\" decoration=\"0\"><Bone refID=\"99\" transformation=\"1,0,0,0,1,0,0,0,1,500,500,500\"/></Part></Brick></Bricks>")));
+            scene.Hero.Clear();
+            scene.Recon.ResolveConfigFile(string.Format(config, "extra"));
+            Play.Frames(1);
+            float bar = 0;
+            Play.Until(() =>
+            {
+                Thread.Sleep(2);
+                if (Play.Shows("loadBarPointer")) bar = Play.Find("loadBarPointer").width;
+                return Play.Shows("Button_Complete_Normal");
+            });
+            // The progress bar ends at 12 of this file's 14 bricks placed after its torso.
+            Assert.Equal(System.MathF.Round((12 + 1) / 14f * 200), bar);
+            Assert.Equal(saved, Figure(scene));
+            Assert.Empty(Engine.Errors);
         }
         finally
         {
+            CultureInfo.CurrentCulture = culture;
             service.Stop();
             Directory.Delete(folder, true);
         }
