@@ -324,8 +324,8 @@ public class EquipItem : MonoBehaviour {
     public IEnumerator StartRedFlash() {
         if (!coloring) {
             coloring = true;
-            // Components above 1 are left unnormalized here.
-            Color redColor = new Color(180f, 0f, 0f);
+            // The same red as a disallowed preview, on the 0 to 255 scale divided down.
+            Color redColor = new Color(180f / 255f, 0f, 0f);
             bool revert = false;
 
             // Leaves transparency first so the red shows, then restores it at the end.

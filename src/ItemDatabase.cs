@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public class ItemDatabase : MonoBehaviour {
 
@@ -123,41 +124,39 @@ public class ItemDatabase : MonoBehaviour {
 										// The file gives half extents, so each one is doubled to
 										// get the full scale. For example, sX="0.4" gives
 										// localScale.x = 0.8.
-										boxScale.x = System.Convert.ToSingle(collisionVolumeReader.Value) * 2;
+										boxScale.x = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture) * 2;
 										break;
 									case "sY":
-										boxScale.y = System.Convert.ToSingle(collisionVolumeReader.Value) * 2;
+										boxScale.y = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture) * 2;
 										break;
 									case "sZ":
-										boxScale.z = System.Convert.ToSingle(collisionVolumeReader.Value) * 2;
+										boxScale.z = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture) * 2;
 										break;
 									case "angle":
-										// Convert.ToSingle parses with the current culture. A file
-										// written with '.' decimals can fail or misparse on a
-										// machine that uses ',', and then the catch drops the rest
-										// of the file.
-										boxAngle = System.Convert.ToSingle(collisionVolumeReader.Value);
+										// Values are read with '.' decimals, as the files are
+										// written, whatever the machine's culture.
+										boxAngle = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 									case "ax":
-										boxAxis.x = System.Convert.ToSingle(collisionVolumeReader.Value);
+										boxAxis.x = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 									case "ay":
-										boxAxis.y = System.Convert.ToSingle(collisionVolumeReader.Value);
+										boxAxis.y = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 									case "az":
-										boxAxis.z = System.Convert.ToSingle(collisionVolumeReader.Value);
+										boxAxis.z = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 									case "tx":
 										// X is negated here, and the same applies to Sphere tx.
 										// The rotation below is mirrored to match. For example,
 										// tx="1.5" becomes an offset of x = -1.5.
-										boxPos.x = -System.Convert.ToSingle(collisionVolumeReader.Value);
+										boxPos.x = -System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 									case "ty":
-										boxPos.y = System.Convert.ToSingle(collisionVolumeReader.Value);
+										boxPos.y = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 									case "tz":
-										boxPos.z = System.Convert.ToSingle(collisionVolumeReader.Value);
+										boxPos.z = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 								}
 							}
@@ -186,16 +185,16 @@ public class ItemDatabase : MonoBehaviour {
 									case "radius":
 										// The radius is doubled to a uniform scale. For example,
 										// radius="0.5" gives localScale (1, 1, 1).
-										radius = System.Convert.ToSingle(collisionVolumeReader.Value) * 2;
+										radius = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture) * 2;
 										break;
 									case "tx":
-										sPos.x = -System.Convert.ToSingle(collisionVolumeReader.Value);
+										sPos.x = -System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 									case "ty":
-										sPos.y = System.Convert.ToSingle(collisionVolumeReader.Value);
+										sPos.y = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 									case "tz":
-										sPos.z = System.Convert.ToSingle(collisionVolumeReader.Value);
+										sPos.z = System.Convert.ToSingle(collisionVolumeReader.Value, CultureInfo.InvariantCulture);
 										break;
 								}
 							}

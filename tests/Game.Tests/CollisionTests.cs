@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -22,6 +23,9 @@ public class CollisionTests
         File.WriteAllText(Path.Combine(volumes, "90650.xml"), "<Volumes><Sphere radius=\"1.5\"/></Volumes>");
         File.WriteAllText(Path.Combine(volumes, "92215.xml"), "<Volumes><Sphere radius=\"0.5\" tx=\"-1.3\" ty=\"6.2\" tz=\"0.4\"/></Volumes>");
         Environment.CurrentDirectory = folder;
+        // Volume files are written with '.' decimals whatever the machine's culture.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             FigureScene scene = Play.Build();
@@ -37,7 +41,7 @@ public class CollisionTests
             Play.Frames(10);
             Assert.False(armour.Occupied());
             Vector4 flash = torso.GetItemColors()[0];
-            Assert.True(flash.x > 1 && flash.y < 0.1f, "not red: " + flash.x + " " + flash.y);
+            Assert.True(flash.x > 0.6f && flash.y < 0.1f, "not red: " + flash.x + " " + flash.y);
 
             Assert.True(Play.Enabled("poses_02_Normal"));
             Play.ClickOn("armortorso3", "texture");
@@ -56,6 +60,7 @@ public class CollisionTests
         }
         finally
         {
+            CultureInfo.CurrentCulture = culture;
             Environment.CurrentDirectory = previous;
             Directory.Delete(folder, true);
         }
