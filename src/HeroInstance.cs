@@ -526,6 +526,7 @@ public class HeroInstance : MonoBehaviour
                     MeshFilter ccopyMF = (copychild.AddComponent(typeof(MeshFilter)) as MeshFilter);
                     ccopyMF.mesh = cmeshF.mesh;
                     MeshRenderer copyMR = (copychild.AddComponent(typeof(MeshRenderer)) as MeshRenderer);
+                    copyMR.material = new Material(Shader.Find("Specular"));
                     copyMR.material.color = temp;
                     copychild.transform.localPosition = child.localPosition;
                     copychild.transform.localEulerAngles = child.localEulerAngles;

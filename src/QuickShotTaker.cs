@@ -66,9 +66,9 @@ public class QuickShotTaker
             MeshRenderer mr = instancedGo.GetComponent<MeshRenderer>();
             mr.material.color = Color.grey;
 
-            // Mesh bounds are in local space, so the camera aim relies on the instance's position;
-            // the camera is placed at bounds centre plus distance along Z.
-            itemBounds.Add(instancedGo, instancedGo.GetComponent<MeshFilter>().mesh.bounds);
+            // The renderer's bounds are in world space, around the instance's position; the camera
+            // is placed at bounds centre plus distance along Z.
+            itemBounds.Add(instancedGo, mr.bounds);
 
             cameraXOffset += this.modelXDiff;
         }
@@ -86,9 +86,9 @@ public class QuickShotTaker
             this.shotCamera.transform.position = Vector3.forward * distance + entry.Value.center;
             this.shotCamera.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
 
-            // Names must be unique: a duplicate name throws from Dictionary.Add, including on a
-            // second call with the same templates.
-            this.itemTextures.Add((entry.Key).name, this.TakeShot());
+            // A later shot under the same name, from a second call or a template of the same
+            // name, replaces the earlier one.
+            this.itemTextures[(entry.Key).name] = this.TakeShot();
             UnityEngine.GameObject.Destroy(entry.Key);
         }
 

@@ -285,5 +285,11 @@ public class JobTests
         Assert.Equal(512, shot.height);
         Assert.NotSame(shot, taker.GetSnapImage("weapon2(Clone)"));
         Assert.Null(taker.GetSnapImage("weapon3(Clone)"));
+        // The last shot was taken facing the second template, placed at x -15 and y -50.
+        Vector3 camera = scene.Camera.transform.position;
+        Near(new Vector3(-15, -50, 0), new Vector3(camera.x, camera.y, 0));
+
+        taker.LoadObjects(new List<GameObject> { scene.ItemDb.weapon1, scene.ItemDb.weapon2 });
+        Assert.NotSame(shot, taker.GetSnapImage("weapon1(Clone)"));
     }
 }
