@@ -245,16 +245,17 @@ public class EquipItem : MonoBehaviour {
         List<Vector4> toReturn = new List<Vector4>();
 
         // If the root has a renderer, children are ignored; otherwise one entry is returned per
-        // child renderer.
+        // child renderer. Each is the normal material's colour, which every renderer shows
+        // outside a hover, fade or preview, so a fade still running does not change it.
         MeshRenderer selfColor = gameObject.GetComponent<MeshRenderer>();
         if (selfColor != null) {
-            Color selfMaterialColor = selfColor.sharedMaterial.color;
+            Color selfMaterialColor = onNormalMat.color;
             toReturn.Add(new Vector4(selfMaterialColor.r, selfMaterialColor.g, selfMaterialColor.b, selfMaterialColor.a));
         } else {
             foreach (Transform child in gameObject.transform) {
                 MeshRenderer childColor = child.gameObject.GetComponent<MeshRenderer>();
                 if (childColor != null) {
-                    Color childMaterialColor = childColor.sharedMaterial.color;
+                    Color childMaterialColor = onNormalMat.color;
                     toReturn.Add(childMaterialColor);
                 }
             }

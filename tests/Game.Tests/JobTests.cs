@@ -90,12 +90,12 @@ public class JobTests
         Play.Frames(1);
         Assert.Same(fading, headRenderer.sharedMaterial);
         Play.Frames(130);
-        Assert.True(head.GetItemColors()[0].w < 0.5f);
+        Assert.True(headRenderer.sharedMaterial.color.a < 0.5f);
 
         scene.Hero.SetSmoothFocusOnItems(new List<EquipItem> { head });
         Play.Frames(130);
-        Assert.Equal(1, head.GetItemColors()[0].w, 3);
-        Assert.True(torso.GetItemColors()[0].w < 0.5f);
+        Assert.Equal(1, headRenderer.sharedMaterial.color.a, 3);
+        Assert.True(torso.GetComponent<MeshRenderer>().sharedMaterial.color.a < 0.5f);
     }
 
     [Fact]

@@ -58,6 +58,8 @@ public class RoundTripTests
             FigureScene scene = Play.Start(string.Format(config, ""));
             Play.ClickOn("Button_Build_Normal");
             Play.Until(() => Play.Shows("Button_Complete_Normal"));
+            Play.ClickOn("poses_03_Normal");
+            Play.Frames(180);
             Play.ClickOn("torsoBone", "object");
             Play.Until(() => Play.Shows("armortorso1", "texture"));
             Play.Frames(60);
@@ -67,11 +69,9 @@ public class RoundTripTests
             Play.Frames(10);
             Play.ClickOn("Camera_ZoomOut_Normal");
             Play.Until(() => Play.Shows("Button_Complete_Normal"));
-            Play.Frames(60);
-            Play.ClickOn("poses_03_Normal");
-            Play.Frames(180);
             List<string> saved = Figure(scene);
 
+            // Saved as soon as Complete is back, while the other parts still fade in again.
             Play.ClickOn("Button_Complete_Normal");
             // Downloads take real time: each frame waits a little for them.
             Play.Until(() => { Thread.Sleep(2); return Engine.OpenedUrls.Count > 0; });
