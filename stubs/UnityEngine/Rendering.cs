@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not Unity itself): cameras, meshes, renderers, materials and
-// textures (Renderer.material copies the material per renderer, as Unity does). Nothing is drawn on a display; the camera projects with a real perspective so that
-// the host can list where things are and rays can pick them.
+// textures. Nothing is drawn on a display; the camera projects with a real perspective so that
+// the host can list where things are and rays can pick them. Renderer.material copies the
+// material for its renderer, as Unity does.
 using System;
 using System.Collections.Generic;
 

@@ -40,9 +40,6 @@ public class RoundTripTests
     [Fact]
     public void SavedFigureLoadsBackByIdWithItsPartsColoursAndPose()
     {
-        // A machine whose culture writes decimal commas saves and loads the same figure.
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -53,6 +50,9 @@ public class RoundTripTests
         string root = "http://127.0.0.1:" + port + "/";
         string config = "<Config><Service>" + root + "</Service><Redirect>" + root + "gallery/hero/</Redirect><GalleryUrl>" + root
             + "gallery/</GalleryUrl><Hero>{0}</Hero></Config>";
+        // A machine whose culture writes decimal commas saves and loads the same figure.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             FigureScene scene = Play.Start(string.Format(config, ""));
@@ -101,7 +101,8 @@ public class RoundTripTests
                 if (Play.Shows("loadBarPointer")) bar = Play.Find("loadBarPointer").width;
                 return Play.Shows("Button_Complete_Normal");
             });
-            // The progress bar ends at 12 of this file's 14 bricks placed after its torso.
+            // The bar ends at 12 bricks placed (plus one) of this file's 14, with none left over
+            // from the first import.
             Assert.Equal(System.MathF.Round((12 + 1) / 14f * 200), bar);
             Assert.Equal(saved, Figure(scene));
             Assert.Empty(Engine.Errors);
