@@ -42,7 +42,7 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
         baseFocusPoint = new UnityEngine.Vector3(0f, 9.6f, 0f);
         // Angle pi puts the start position on the negative z side of the focus, matching the
         // initial currentAngle of 180 degrees.
-        startPosition = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(3.1415927f) * distance, baseFocusPoint.y, UnityEngine.Mathf.Cos(3.1415927f) * distance);
+        startPosition = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(UnityEngine.Mathf.PI) * distance, baseFocusPoint.y, UnityEngine.Mathf.Cos(UnityEngine.Mathf.PI) * distance);
         focusPoint = baseFocusPoint;
         itemDistances = new System.Collections.Generic.Dictionary<string, float>();
         leftArrowButtonStyle.normal.background = camera_ArrowLeft_Normal;
@@ -75,7 +75,7 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
     /// zones so clicks on them are not taken as picks.
     /// </summary>
     public void UpdateGUI(HeroInstance heroInstance, Picker picker, UnityEngine.Rect cameraPanelRect) {
-        UnityEngine.GUI.DrawTexture(cameraPanelRect, (UnityEngine.Texture)camera_Panel);
+        UnityEngine.GUI.DrawTexture(cameraPanelRect, camera_Panel);
         // The whole panel blocks picking only while in item scope; otherwise only the two button
         // rects registered below do.
         if (itemGUI.InItemScope()) {
@@ -83,22 +83,22 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
         } else  {
             picker.UnregisterDeadZone(new string[]{"cameraPanelRect"});
         }
-        UnityEngine.Rect a = new UnityEngine.Rect(cameraPanelRect.x + cameraPanelRect.width / 8.2f, cameraPanelRect.y - (cameraPanelRect.height / 1.8f), cameraPanelRect.width / 4.3f, cameraPanelRect.height / 0.75f);
+        UnityEngine.Rect leftRotationButtonRect = new UnityEngine.Rect(cameraPanelRect.x + cameraPanelRect.width / 8.2f, cameraPanelRect.y - (cameraPanelRect.height / 1.8f), cameraPanelRect.width / 4.3f, cameraPanelRect.height / 0.75f);
         // RepeatButton reports true on every GUI pass while held, so rotation is scaled by
         // deltaTime to give about 100 degrees per second; input is ignored during a spline move.
-        if (UnityEngine.GUI.RepeatButton(a, string.Empty, leftArrowButtonStyle) && !splining) {
+        if (UnityEngine.GUI.RepeatButton(leftRotationButtonRect, string.Empty, leftArrowButtonStyle) && !splining) {
             currentAngle += 100f * UnityEngine.Time.deltaTime;
             // C# remainder keeps the sign, so the angle stays within -360 to 360 and can go
             // negative.
             currentAngle %= 360f;
         }
-        UnityEngine.Rect b = new UnityEngine.Rect(cameraPanelRect.x + cameraPanelRect.width / 1.53f, cameraPanelRect.y - (cameraPanelRect.height / 1.8f), cameraPanelRect.width / 4.3f, cameraPanelRect.height / 0.75f);
-        if (UnityEngine.GUI.RepeatButton(b, string.Empty, rightArrowButtonStyle) && !splining) {
+        UnityEngine.Rect rightRotationButtonRect = new UnityEngine.Rect(cameraPanelRect.x + cameraPanelRect.width / 1.53f, cameraPanelRect.y - (cameraPanelRect.height / 1.8f), cameraPanelRect.width / 4.3f, cameraPanelRect.height / 0.75f);
+        if (UnityEngine.GUI.RepeatButton(rightRotationButtonRect, string.Empty, rightArrowButtonStyle) && !splining) {
             currentAngle -= 100f * UnityEngine.Time.deltaTime;
             currentAngle %= 360f;
         }
-        picker.RegisterDeadZone("rightRotationButtonRect", new UnityEngine.Rect[]{b});
-        picker.RegisterDeadZone("leftRotationButtonRect", new UnityEngine.Rect[]{a});
+        picker.RegisterDeadZone("rightRotationButtonRect", new UnityEngine.Rect[]{rightRotationButtonRect});
+        picker.RegisterDeadZone("leftRotationButtonRect", new UnityEngine.Rect[]{leftRotationButtonRect});
     }
     /// <summary>
     /// While a spline coroutine runs, it owns the camera transform; otherwise the camera is placed
@@ -106,8 +106,8 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
     /// </summary>
     private void Update() {
         if (!splining) {
-            ((UnityEngine.Component)mainCamera).transform.position = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(currentAngle * 0.0174532924f) * distance, 0f, UnityEngine.Mathf.Cos(currentAngle * 0.0174532924f) * distance) + focusPoint;
-            ((UnityEngine.Component)mainCamera).transform.LookAt(focusPoint);
+            mainCamera.transform.position = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(currentAngle * UnityEngine.Mathf.Deg2Rad) * distance, 0f, UnityEngine.Mathf.Cos(currentAngle * UnityEngine.Mathf.Deg2Rad) * distance) + focusPoint;
+            mainCamera.transform.LookAt(focusPoint);
         }
     }
     /// <summary>
@@ -115,9 +115,9 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
     /// e.g. a 4 unit box with fov 60 gives 4 / sin(30 deg) * 0.57 = 4.56.
     /// </summary>
     private float ComputeBoundsDistance(UnityEngine.Bounds groupBounds) {
-        float a = UnityEngine.Mathf.Max(groupBounds.size.x, groupBounds.size.y);
-        float b = UnityEngine.Mathf.Max(a, groupBounds.size.z);
-        return b / UnityEngine.Mathf.Sin(((UnityEngine.Camera)mainCamera).fieldOfView * 0.0174532924f * 0.5f) * 0.57f;
+        float largestSideXY = UnityEngine.Mathf.Max(groupBounds.size.x, groupBounds.size.y);
+        float largestSide = UnityEngine.Mathf.Max(largestSideXY, groupBounds.size.z);
+        return largestSide / UnityEngine.Mathf.Sin(mainCamera.fieldOfView * UnityEngine.Mathf.Deg2Rad * 0.5f) * 0.57f;
     }
     /// <summary>
     /// Sets the flags read by ZoomOnItem before starting it by name, so StopZoomOnItem can stop it
@@ -160,14 +160,14 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
             }
         }
         System.Collections.Generic.List<UnityEngine.Vector3> controlPoints = new System.Collections.Generic.List<UnityEngine.Vector3>();
-        controlPoints.Add(((UnityEngine.Component)mainCamera).transform.position);
+        controlPoints.Add(mainCamera.transform.position);
         // On the first pick the path circles the hero in 45 degree steps to the front (180) or
         // back (0) before closing in; later picks go straight from the current orbit angle.
         if (firstPick) {
             controlPoints.AddRange(CreateControlPoints(!backFocus ? 180f : 0, 8, backFocus));
             if (boneFocus) {
                 focusPoint = focusItems[0].FocusPosition;
-                distance = itemDistances[((UnityEngine.Object)(focusItems[0].GetGameObject())).name];
+                distance = itemDistances[focusItems[0].GetGameObject().name];
                 dest = new UnityEngine.Vector3(focusPoint.x, focusPoint.y, !backFocus ? focusPoint.z - distance : focusPoint.z + distance);
                 // The extra point sits 65 percent of the way back from the focus toward the last
                 // orbit point, so the curve bends in along the z axis.
@@ -183,19 +183,18 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
             }
             controlPoints.Add(dest);
         } else  {
-            float angleRad = currentAngle * 0.0174532924f;
+            float angleRad = currentAngle * UnityEngine.Mathf.Deg2Rad;
             if (boneFocus) {
-                distance = itemDistances[((UnityEngine.Object)(focusItems[0].GetGameObject())).name];
+                distance = itemDistances[focusItems[0].GetGameObject().name];
                 focusPoint = focusItems[0].FocusPosition;
                 dest = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angleRad) * distance, 0f, UnityEngine.Mathf.Cos(angleRad) * distance) + focusItems[0].FocusPosition;
             }
             else  {
-                float newDistance = ComputeBoundsDistance(groupBounds);
-                distance = newDistance;
+                distance = ComputeBoundsDistance(groupBounds);
                 focusPoint = groupBounds.center;
                 dest = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angleRad) * distance, 0f, UnityEngine.Mathf.Cos(angleRad) * distance) + groupBounds.center;
             }
-            controlPoints.Add(((UnityEngine.Component)mainCamera).transform.position);
+            controlPoints.Add(mainCamera.transform.position);
             controlPoints.Add(dest);
         }
         UnityEngine.Vector3[] nodeArray = controlPoints.ToArray();
@@ -203,16 +202,16 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
         float elapsedTime = 0f;
         // This value is passed as the Bezier duration, so preview moves take 0.5 against 2.
         float bezierSpeed = preview ? 0.5f : 2f;
-        System.Collections.Generic.IEnumerator<UnityEngine.Vector3> enum_0 = Interpolate.NewBezier(Interpolate.Ease(Interpolate.EaseType.EaseInOutCubic), nodeArray, bezierSpeed).GetEnumerator();
-        while (enum_0.MoveNext()) {
-            ((UnityEngine.Component)mainCamera).transform.position = enum_0.Current;
+        System.Collections.Generic.IEnumerator<UnityEngine.Vector3> bezierPath = Interpolate.NewBezier(Interpolate.Ease(Interpolate.EaseType.EaseInOutCubic), nodeArray, bezierSpeed).GetEnumerator();
+        while (bezierPath.MoveNext()) {
+            mainCamera.transform.position = bezierPath.Current;
             if (!preview) {
-                ((UnityEngine.Component)mainCamera).transform.rotation = UnityEngine.Quaternion.LookRotation(UnityEngine.Vector3.Slerp(prevFocusPoint, focusPoint, elapsedTime / (bezierSpeed / 1.85f)) - ((UnityEngine.Component)mainCamera).transform.position);
+                mainCamera.transform.rotation = UnityEngine.Quaternion.LookRotation(UnityEngine.Vector3.Slerp(prevFocusPoint, focusPoint, elapsedTime / (bezierSpeed / 1.85f)) - mainCamera.transform.position);
             }
             elapsedTime += UnityEngine.Time.deltaTime;
-            yield return (object)null;
+            yield return null;
         }
-        ((UnityEngine.Component)mainCamera).transform.LookAt(focusPoint);
+        mainCamera.transform.LookAt(focusPoint);
         splining = false;
         // After a first pick the camera sits directly in front of or behind the focus, so the
         // orbit angle is snapped to match and Update continues from there.
@@ -231,9 +230,9 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
     /// only matches slices = 8.
     /// </summary>
     private System.Collections.Generic.List<UnityEngine.Vector3> CreateControlPoints(float baseAngle, int slices, bool backConnection) {
-        System.Collections.Generic.List<UnityEngine.Vector3> ar1 = new System.Collections.Generic.List<UnityEngine.Vector3>();
+        System.Collections.Generic.List<UnityEngine.Vector3> orbitPoints = new System.Collections.Generic.List<UnityEngine.Vector3>();
         bool isBaseAngle = currentAngle == 180 ? false : true;
-        float degs = 360f / (float)slices;
+        float degs = 360f / slices;
         // Maps a negative angle from the rotate buttons into 0 to 360.
         float currentMod = UnityEngine.Mathf.Sign(currentAngle) == -1f ? 360f + currentAngle : currentAngle;
         // Number of whole steps between the current angle and the target; for a back target from
@@ -241,8 +240,8 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
         int cameraRotations = UnityEngine.Mathf.FloorToInt(UnityEngine.Mathf.Abs(((backConnection && (baseAngle == 0f) && currentMod > 180f) ? ((baseAngle - currentMod) + 360f) / degs : (baseAngle - currentMod) / degs)));
         float remainder = UnityEngine.Mathf.Sign(currentMod - baseAngle) == -1f ? UnityEngine.Mathf.Max(currentMod, degs) % UnityEngine.Mathf.Min(currentMod, degs) : currentMod % degs;
         float neighborSide = 0f;
-        float neighborBase = (currentMod - remainder) * 0.0174532924f;
-        float neighborTop = (currentMod + remainder) * 0.0174532924f;
+        float neighborBase = (currentMod - remainder) * UnityEngine.Mathf.Deg2Rad;
+        float neighborTop = (currentMod + remainder) * UnityEngine.Mathf.Deg2Rad;
         if (remainder > 0f) {
             if (backConnection) {
                 if (!isBaseAngle) {
@@ -252,19 +251,19 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
                     neighborSide = chance == 1 ? neighborBase : neighborTop;
                 }
                 else  {
-                    neighborSide = currentMod > 180f ? ((currentMod + remainder) * 0.0174532924f) : ((currentMod - remainder) * 0.0174532924f);
+                    neighborSide = currentMod > 180f ? ((currentMod + remainder) * UnityEngine.Mathf.Deg2Rad) : ((currentMod - remainder) * UnityEngine.Mathf.Deg2Rad);
                 }
             }
             else  {
                 neighborSide = UnityEngine.Mathf.Sign(currentMod - baseAngle) == -1f ? neighborTop : neighborBase;
             }
-            ar1.Add(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(neighborSide) * distance, ((UnityEngine.Component)mainCamera).transform.position.y, UnityEngine.Mathf.Cos(neighborSide) * distance));
+            orbitPoints.Add(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(neighborSide) * distance, mainCamera.transform.position.y, UnityEngine.Mathf.Cos(neighborSide) * distance));
         }
         int chance2 = (int)(UnityEngine.Random.Range(0.1f, 0.2f) * 10);
         for (int i = 1; i <= cameraRotations; i++) {
             float realNeighbor;
-            float neighborBottom = ((neighborSide * 57.29578f) - (i * 45)) * 0.0174532924f;
-            float neighborTop2 = ((neighborSide * 57.29578f) + (i * 45)) * 0.0174532924f;
+            float neighborBottom = ((neighborSide * UnityEngine.Mathf.Rad2Deg) - (i * 45)) * UnityEngine.Mathf.Deg2Rad;
+            float neighborTop2 = ((neighborSide * UnityEngine.Mathf.Rad2Deg) + (i * 45)) * UnityEngine.Mathf.Deg2Rad;
             if (backConnection) {
                 if (!isBaseAngle) {
                     realNeighbor = chance2 == 1 ? neighborBottom : neighborTop2;
@@ -276,12 +275,12 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
             else  {
                 realNeighbor = UnityEngine.Mathf.Sign(currentMod - baseAngle) == -1f ? neighborTop2 : neighborBottom;
             }
-            ar1.Add(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(realNeighbor) * distance, ((UnityEngine.Component)mainCamera).transform.position.y, UnityEngine.Mathf.Cos(realNeighbor) * distance));
+            orbitPoints.Add(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(realNeighbor) * distance, mainCamera.transform.position.y, UnityEngine.Mathf.Cos(realNeighbor) * distance));
         }
         if (backConnection && !isBaseAngle) {
-            ar1.Reverse();
+            orbitPoints.Reverse();
         }
-        return ar1;
+        return orbitPoints;
     }
     /// <summary>
     /// Moves the camera back to the default distance and start position along the orbit, then
@@ -290,8 +289,8 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
     public System.Collections.IEnumerator ZoomDefault() {
         System.Collections.Generic.List<UnityEngine.Vector3> controlPoints = new System.Collections.Generic.List<UnityEngine.Vector3>();
         distance = defaultDistance;
-        controlPoints.Add(((UnityEngine.Component)mainCamera).transform.position);
-        controlPoints.Add(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(currentAngle * 0.0174532924f) * distance, ((UnityEngine.Component)mainCamera).transform.position.y, UnityEngine.Mathf.Cos(currentAngle * 0.0174532924f) * distance));
+        controlPoints.Add(mainCamera.transform.position);
+        controlPoints.Add(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(currentAngle * UnityEngine.Mathf.Deg2Rad) * distance, mainCamera.transform.position.y, UnityEngine.Mathf.Cos(currentAngle * UnityEngine.Mathf.Deg2Rad) * distance));
         controlPoints.AddRange(CreateControlPoints(180, 8, false));
         // The path always ends exactly on the start position, whatever the last generated orbit
         // point was.
@@ -303,16 +302,16 @@ public class CameraEngine : UnityEngine.MonoBehaviour {
         // Set before the loop, so the look blend below moves from the item focus to the base
         // focus.
         focusPoint = baseFocusPoint;
-        System.Collections.Generic.IEnumerator<UnityEngine.Vector3> enum_0 = Interpolate.NewBezier(Interpolate.Ease(Interpolate.EaseType.EaseInOutCubic), nodeArray, 1.5f).GetEnumerator();
-        while (enum_0.MoveNext()) {
-            ((UnityEngine.Component)mainCamera).transform.position = enum_0.Current;
+        System.Collections.Generic.IEnumerator<UnityEngine.Vector3> bezierPath = Interpolate.NewBezier(Interpolate.Ease(Interpolate.EaseType.EaseInOutCubic), nodeArray, 1.5f).GetEnumerator();
+        while (bezierPath.MoveNext()) {
+            mainCamera.transform.position = bezierPath.Current;
             if (currentAngle != 180f) {
                 if (currentAngle > 175f || currentAngle < 185f) {
-                    ((UnityEngine.Component)mainCamera).transform.rotation = UnityEngine.Quaternion.LookRotation(UnityEngine.Vector3.Slerp(prevFocusPoint, focusPoint, elapsedTime / 1.15f) - ((UnityEngine.Component)mainCamera).transform.position);
+                    mainCamera.transform.rotation = UnityEngine.Quaternion.LookRotation(UnityEngine.Vector3.Slerp(prevFocusPoint, focusPoint, elapsedTime / 1.15f) - mainCamera.transform.position);
                 }
             }
             elapsedTime += UnityEngine.Time.deltaTime;
-            yield return (object)null;
+            yield return null;
         }
         // Restored after the path so Update starts from the front of the hero at the default
         // distance.
