@@ -8,7 +8,7 @@ public class CollisionConnection {
         this.itemRotations = itemRotations;
         // Only the local position is copied; the rotation is set later per item in
         // ConnectCollisionItem.
-        connectionGo = new UnityEngine.GameObject(((UnityEngine.Object)(realConnection.GetGameObject())).name);
+        connectionGo = new UnityEngine.GameObject(realConnection.GetGameObject().name);
         connectionGo.transform.parent = parent;
         connectionGo.transform.localPosition = realConnection.GetGameObject().transform.localPosition;
         childItems = new System.Collections.Generic.List<CollisionItem>();
@@ -23,7 +23,7 @@ public class CollisionConnection {
     }
     public bool CompareRealConnections(Connection otherConnection) {
         // Compares references only, not values.
-        return (object)realConnection == (object)otherConnection;
+        return realConnection == otherConnection;
     }
     public UnityEngine.GameObject GetGameObject() {
         return connectionGo;
@@ -32,11 +32,11 @@ public class CollisionConnection {
         return realConnection;
     }
     public System.Collections.Generic.List<string> GetAllowedItems() {
-        return new System.Collections.Generic.List<string>((System.Collections.Generic.IEnumerable<string>)itemRotations.Keys);
+        return new System.Collections.Generic.List<string>(itemRotations.Keys);
     }
     public bool IsChildItem(CollisionItem otherItem) {
         foreach (CollisionItem item in childItems) {
-            if (((UnityEngine.Object)item == (UnityEngine.Object)otherItem)) {
+            if (item == otherItem) {
                 return true;
             }
         }

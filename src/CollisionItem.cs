@@ -22,20 +22,20 @@ public class CollisionItem : UnityEngine.MonoBehaviour {
     public void Connect(CollisionConnection colcn) {
         baseCollisionConnection = colcn;
         gameObject.transform.parent = baseCollisionConnection.GetGameObject().transform;
-        if (((UnityEngine.Object)gameObject).name.Equals("armoracc2") || ((UnityEngine.Object)gameObject).name.Equals("armoracc3")) {
+        if (gameObject.name.Equals("armoracc2") || gameObject.name.Equals("armoracc3")) {
             gameObject.transform.localPosition = new UnityEngine.Vector3(0.0f, 0.4f, 0.0f);
-        } else  if (((UnityEngine.Object)gameObject).name.Equals("armoracc5")) {
+        } else  if (gameObject.name.Equals("armoracc5")) {
             gameObject.transform.localPosition = new UnityEngine.Vector3(0f, 0.15f, 0f);
-        } else  if (((UnityEngine.Object)gameObject).name.Equals("armoracc4")) {
+        } else  if (gameObject.name.Equals("armoracc4")) {
             gameObject.transform.localPosition = new UnityEngine.Vector3(0f, 0.1f, 0f);
-        } else  if (((UnityEngine.Object)gameObject).name.Equals("fullhead2")) {
+        } else  if (gameObject.name.Equals("fullhead2")) {
             gameObject.transform.localPosition = new UnityEngine.Vector3(0f, 0.15f, 0f);
         } else  {
             gameObject.transform.localPosition = UnityEngine.Vector3.zero;
         }
         // Rotation comes from the connection object, so the item keeps zero local rotation.
         gameObject.transform.localEulerAngles = UnityEngine.Vector3.zero;
-        baseCollisionConnection.ConnectCollisionItem(((UnityEngine.Object)gameObject).name);
+        baseCollisionConnection.ConnectCollisionItem(gameObject.name);
     }
     public System.Collections.Generic.List<CollisionConnection> GetCollisionConnections() {
         return collisionConnections;
@@ -49,7 +49,7 @@ public class CollisionItem : UnityEngine.MonoBehaviour {
         }
     }
     public void Disconnect() {
-        if (((UnityEngine.Object)gameObject.transform.parent != (UnityEngine.Object)null)) {
+        if (gameObject.transform.parent != null) {
             gameObject.transform.parent = null;
         }
     }
@@ -60,7 +60,7 @@ public class CollisionItem : UnityEngine.MonoBehaviour {
         baseCollisionConnection = null;
     }
     public string GetItemName() {
-        return ((UnityEngine.Object)gameObject).name;
+        return gameObject.name;
     }
     public int CollisionCount() {
         return gameObject.transform.childCount;
@@ -90,9 +90,9 @@ public class CollisionItem : UnityEngine.MonoBehaviour {
     /// Returns the hits since the last call and clears them, so each hit is reported once.
     /// </summary>
     public System.Collections.Generic.List<CollisionItem> GetCollisions() {
-        System.Collections.Generic.List<CollisionItem> ar1 = new System.Collections.Generic.List<CollisionItem>(collisions);
+        System.Collections.Generic.List<CollisionItem> hits = new System.Collections.Generic.List<CollisionItem>(collisions);
         collisions.Clear();
-        return ar1;
+        return hits;
     }
     public void RegisterCollisionCallbackImplementation(CollisionItem ci) {
         // Colliders can report the same item many times; it is stored once.
@@ -121,8 +121,8 @@ public class CollisionItem : UnityEngine.MonoBehaviour {
     /// </summary>
     public void Destroy() {
         foreach (PrimitiveCollider pc in itemColliders) {
-            UnityEngine.Object.Destroy((UnityEngine.Object)(pc.gameObject));
+            UnityEngine.Object.Destroy(pc.gameObject);
         }
-        UnityEngine.Object.Destroy((UnityEngine.Object)(gameObject));
+        UnityEngine.Object.Destroy(gameObject);
     }
 }
