@@ -70,15 +70,15 @@ public class EquipItem : MonoBehaviour {
         ItemInterference iff = gameObject.AddComponent<ItemInterference>();
         iff.YOffset = 0.5f;
 
-        MeshRenderer rootMat = gameObject.GetComponent<MeshRenderer>();
-        if (rootMat != null) {
-            rootMat.material = previewMat;
+        MeshRenderer rootRenderer = gameObject.GetComponent<MeshRenderer>();
+        if (rootRenderer != null) {
+            rootRenderer.material = previewMat;
         }
 
         foreach (Transform child in gameObject.transform) {
-            MeshRenderer childrenMat = child.gameObject.GetComponent<MeshRenderer>();
-            if (childrenMat != null) {
-                childrenMat.material = previewMat;
+            MeshRenderer childRenderer = child.gameObject.GetComponent<MeshRenderer>();
+            if (childRenderer != null) {
+                childRenderer.material = previewMat;
             }
         }
     }
@@ -154,16 +154,16 @@ public class EquipItem : MonoBehaviour {
             newMaterials[0] = onNormalMat;
         }
 
-        MeshRenderer rootMat = gameObject.GetComponent<MeshRenderer>();
-        if (rootMat != null) {
+        MeshRenderer rootRenderer = gameObject.GetComponent<MeshRenderer>();
+        if (rootRenderer != null) {
             // Every renderer shares the same array contents, so all parts show the same materials.
-            rootMat.materials = newMaterials;
+            rootRenderer.materials = newMaterials;
         }
 
         foreach (Transform child in gameObject.transform) {
-            MeshRenderer childrenMat = child.gameObject.GetComponent<MeshRenderer>();
-            if (childrenMat != null) {
-                childrenMat.materials = newMaterials;
+            MeshRenderer childRenderer = child.gameObject.GetComponent<MeshRenderer>();
+            if (childRenderer != null) {
+                childRenderer.materials = newMaterials;
             }
         }
     }
@@ -247,14 +247,14 @@ public class EquipItem : MonoBehaviour {
         // If the root has a renderer, children are ignored; otherwise one entry is returned per
         // child renderer. Each is the normal material's colour, which every renderer shows
         // outside a hover, fade or preview, so a fade still running does not change it.
-        MeshRenderer selfColor = gameObject.GetComponent<MeshRenderer>();
-        if (selfColor != null) {
+        MeshRenderer selfRenderer = gameObject.GetComponent<MeshRenderer>();
+        if (selfRenderer != null) {
             Color selfMaterialColor = onNormalMat.color;
             toReturn.Add(new Vector4(selfMaterialColor.r, selfMaterialColor.g, selfMaterialColor.b, selfMaterialColor.a));
         } else {
             foreach (Transform child in gameObject.transform) {
-                MeshRenderer childColor = child.gameObject.GetComponent<MeshRenderer>();
-                if (childColor != null) {
+                MeshRenderer childRenderer = child.gameObject.GetComponent<MeshRenderer>();
+                if (childRenderer != null) {
                     Color childMaterialColor = onNormalMat.color;
                     toReturn.Add(childMaterialColor);
                 }
@@ -272,15 +272,15 @@ public class EquipItem : MonoBehaviour {
     }
 
     public void Hidden(bool value) {
-        MeshRenderer rootMat = gameObject.GetComponent<MeshRenderer>();
-        if (rootMat != null) {
-            rootMat.enabled = !value;
+        MeshRenderer rootRenderer = gameObject.GetComponent<MeshRenderer>();
+        if (rootRenderer != null) {
+            rootRenderer.enabled = !value;
         }
 
         foreach (Transform child in gameObject.transform) {
-            MeshRenderer childrenMat = child.gameObject.GetComponent<MeshRenderer>();
-            if (childrenMat != null) {
-                childrenMat.enabled = !value;
+            MeshRenderer childRenderer = child.gameObject.GetComponent<MeshRenderer>();
+            if (childRenderer != null) {
+                childRenderer.enabled = !value;
             }
         }
     }
@@ -371,25 +371,25 @@ public class EquipItem : MonoBehaviour {
 
         if (duration > 0) {
             while (time <= duration) {
-                MeshRenderer rootMat = gameObject.GetComponent<MeshRenderer>();
-                if (rootMat != null) {
+                MeshRenderer rootRenderer = gameObject.GetComponent<MeshRenderer>();
+                if (rootRenderer != null) {
                     // transparentMat goes on when the fade starts; Renderer.material then returns
                     // the renderer's own copy of it, made once and kept for the whole fade.
                     if (time == 0) {
-                        rootMat.material = transparentMat;
+                        rootRenderer.material = transparentMat;
                     }
                     // Each frame blends between the start and end materials into the renderer's
                     // own material.
-                    rootMat.material.Lerp(startM, endM, time / duration);
+                    rootRenderer.material.Lerp(startM, endM, time / duration);
                 }
 
                 foreach (Transform child in gameObject.transform) {
-                    MeshRenderer childrenMat = child.gameObject.GetComponent<MeshRenderer>();
-                    if (childrenMat != null) {
+                    MeshRenderer childRenderer = child.gameObject.GetComponent<MeshRenderer>();
+                    if (childRenderer != null) {
                         if (time == 0) {
-                            childrenMat.material = transparentMat;
+                            childRenderer.material = transparentMat;
                         }
-                        childrenMat.material.Lerp(startM, endM, time / duration);
+                        childRenderer.material.Lerp(startM, endM, time / duration);
                     }
                 }
 
@@ -397,15 +397,15 @@ public class EquipItem : MonoBehaviour {
                 yield return null;
             }
         } else {
-            MeshRenderer rootMat = gameObject.GetComponent<MeshRenderer>();
-            if (rootMat != null) {
-                rootMat.material = endM;
+            MeshRenderer rootRenderer = gameObject.GetComponent<MeshRenderer>();
+            if (rootRenderer != null) {
+                rootRenderer.material = endM;
             }
 
             foreach (Transform child in gameObject.transform) {
-                MeshRenderer childrenMat = child.gameObject.GetComponent<MeshRenderer>();
-                if (childrenMat != null) {
-                    childrenMat.material = endM;
+                MeshRenderer childRenderer = child.gameObject.GetComponent<MeshRenderer>();
+                if (childRenderer != null) {
+                    childRenderer.material = endM;
                 }
             }
         }
